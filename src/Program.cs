@@ -29,7 +29,8 @@ namespace MonsterAppInstaller
             MemoryStream mStream = new MemoryStream();
             byte[] pData = blob;
             mStream.Write(pData, 0, Convert.ToInt32(pData.Length));
-            Bitmap bm = new Bitmap(mStream, false);
+            // Copied while the stream is open: GDI+ reads a bitmap's stream for as long as it lives.
+            Bitmap bm = new Bitmap(new Bitmap(mStream, false));
             mStream.Dispose();
             return bm;
         }
@@ -70,6 +71,8 @@ namespace MonsterAppInstaller
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                // An app that can't be started leaves status 1, not the previous entry's status.
+                cikisKodu = 1;
             }
         }
         public static void IniyiOku()
@@ -97,9 +100,9 @@ namespace MonsterAppInstaller
                 string uygulamayolu = string.Empty;
                 string parametre = string.Empty;
                 // Entries are expected as path[arguments], e.g. "setup.exe[/S]" yields "setup.exe"
-                // and "/S".
+                // and "/S"; an entry without [arguments] runs with none.
                 uygulamayolu = yol.Split('[', ']')[0];
-                parametre = yol.Split('[', ']')[1];
+                parametre = yol.Split('[', ']').ElementAtOrDefault(1) ?? string.Empty;
                 if (File.Exists(uygulamayolu) == true)
                 {                   
                     KomutCalistir(uygulamayolu, parametre);

@@ -46,9 +46,24 @@ namespace MonsterAppInstaller.Tests
             string script = Path.Combine(folder, "exit.sh");
             File.WriteAllText(script, "#!/bin/sh\nexit $1\n");
             Process.Start("chmod", "+x " + script).WaitForExit();
-            File.WriteAllText(Path.Combine(folder, "Apps.ini"),
-                "[List]\n1=exit.sh[0]\n2=missing.exe[/S]\n3=" + script + "[5]\n");
+            int exitCode;
+            string output = Install(folder, "[List]\n1=exit.sh[0]\n2=missing.exe[/S]\n3=" + script + "[5]\n", out exitCode);
 
+            int installed = output.IndexOf("App has been installed");
+            int missing = output.IndexOf("App file not found\n\r" + Path.Combine(folder, "missing.exe"));
+            int failed = output.IndexOf("App can't be installed");
+            Assert.True(installed >= 0 && missing > installed && failed > missing, output);
+            Assert.Equal(6, exitCode);
+
+            // An entry without [arguments] runs with none; a file that can't be started leaves status 1.
+            output = Install(folder, "[List]\n1=exit.sh\n2=Apps.ini[]\n", out exitCode);
+            Assert.Contains("App has been installed", output);
+            Assert.Equal(1, exitCode);
+        }
+
+        static string Install(string folder, string apps, out int exitCode)
+        {
+            File.WriteAllText(Path.Combine(folder, "Apps.ini"), apps);
             ProcessStartInfo start = new ProcessStartInfo("mono", "MonsterAppInstaller.exe");
             start.WorkingDirectory = folder;
             start.UseShellExecute = false;
@@ -56,12 +71,8 @@ namespace MonsterAppInstaller.Tests
             Process installer = Process.Start(start);
             string output = installer.StandardOutput.ReadToEnd();
             installer.WaitForExit();
-
-            int installed = output.IndexOf("App has been installed");
-            int missing = output.IndexOf("App file not found\n\r" + Path.Combine(folder, "missing.exe"));
-            int failed = output.IndexOf("App can't be installed");
-            Assert.True(installed >= 0 && missing > installed && failed > missing, output);
-            Assert.Equal(6, installer.ExitCode);
+            exitCode = installer.ExitCode;
+            return output;
         }
 
         [Fact]
