@@ -27,8 +27,7 @@ namespace MonsterAppInstaller
         public static Bitmap ByteToImage(byte[] blob)
         {
             MemoryStream mStream = new MemoryStream();
-            byte[] pData = blob;
-            mStream.Write(pData, 0, Convert.ToInt32(pData.Length));
+            mStream.Write(blob, 0, blob.Length);
             // Copied while the stream is open: GDI+ reads a bitmap's stream for as long as it lives.
             Bitmap bm = new Bitmap(new Bitmap(mStream, false));
             mStream.Dispose();
@@ -38,28 +37,25 @@ namespace MonsterAppInstaller
         {
             try
             {
-                Process process;
                 ProcessStartInfo startInfo = new ProcessStartInfo(yol);
                 startInfo.CreateNoWindow = false;//true  yaptığını arka planda gönderir yapmazsa ekranda açılır uygulamayı
                 startInfo.UseShellExecute = false;
                 startInfo.Arguments = " " + parametre;
                 startInfo.RedirectStandardError = true ;
                 startInfo.RedirectStandardOutput = true;
-                process = System.Diagnostics.Process.Start(startInfo);
+                Process process = Process.Start(startInfo);
                 var errorTask = process.StandardError.ReadToEndAsync();
                 // Stderr is drained asynchronously while stdout is read to the end, so neither
                 // full pipe can block the child while the other is being waited on.
                 var output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 var error = errorTask.Result;
-                int cikiskodu = process.ExitCode;
                 // The status is replaced by this run's exit code. A failing code is then raised by
                 // one, e.g. exit code 5 leaves status 6.
-                cikisKodu = cikiskodu;
+                cikisKodu = process.ExitCode;
                 if (process.ExitCode == 0)
                 {
                     Console.WriteLine("App has been installed");
-                    cikisKodu =  cikisKodu;
                 }
                 else
                 {
@@ -77,7 +73,7 @@ namespace MonsterAppInstaller
         }
         public static void IniyiOku()
         {
-            Bitmap bm = new Bitmap(ByteToImage(goz));
+            Bitmap bm = ByteToImage(goz);
             ConsoleWriteImage(bm);        
             Console.WriteLine("Monster App Installer");
             Thread.Sleep(1000);
@@ -124,7 +120,7 @@ namespace MonsterAppInstaller
         public static List<string> GetValues(string iniFile, string category)
         {
             byte[] buffer = new byte[2048];
-            var v = GetPrivateProfileSection(category, buffer, 2048, iniFile);
+            GetPrivateProfileSection(category, buffer, 2048, iniFile);
             // The API fills the buffer with NUL-separated key=value pairs ending in a double NUL,
             // truncated to fit 2048 bytes. An empty or missing section gives a list with one empty
             // string. Non-ASCII bytes decode as '?'.
