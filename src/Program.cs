@@ -120,7 +120,7 @@ namespace MonsterAppInstaller
         public static List<string> GetValues(string iniFile, string category)
         {
             byte[] buffer = new byte[2048];
-            GetPrivateProfileSection(category, buffer, 2048, iniFile);
+            GetPrivateProfileSection(category, buffer, buffer.Length, iniFile);
             // The API fills the buffer with NUL-separated key=value pairs ending in a double NUL,
             // truncated to fit 2048 bytes. An empty or missing section gives a list with one empty
             // string. Non-ASCII bytes decode as '?'.
@@ -139,7 +139,7 @@ namespace MonsterAppInstaller
         public static List<string> GetKeys(string iniFile, string category)
         {
             byte[] buffer = new byte[2048];
-            GetPrivateProfileSection(category, buffer, 2048, iniFile);
+            GetPrivateProfileSection(category, buffer, buffer.Length, iniFile);
             String[] tmp = Encoding.ASCII.GetString(buffer).Trim('\0').Split('\0');
             List<String> result = new List<string>();
             // Every entry must contain '=', or Substring gets a length of -1 and throws.
@@ -161,7 +161,7 @@ namespace MonsterAppInstaller
             
             // Holds colour A, colour B, glyph coverage and score. The first full-block candidate
             // always beats int.MaxValue.
-            int[] bestHit = new int[] { 0, 0, 4, int.MaxValue };
+            int[] bestHit = new int[] { 0, 0, rList.Length, int.MaxValue };
 
             // Glyph coverage runs from 4/4 (full block) down to 1/4. Strict '<' keeps the earlier
             // match on ties, so denser glyphs win.
@@ -180,7 +180,7 @@ namespace MonsterAppInstaller
                         int iScore = (cValue.R - R) * (cValue.R - R) + (cValue.G - G) * (cValue.G - G) + (cValue.B - B) * (cValue.B - B);
                         // The two middle shades are dropped when their squared RGB error exceeds
                         // 50000. The full and light glyphs are always considered.
-                        if (!((rChar > 1 && rChar < 4) && iScore > 50000))
+                        if (!((rChar > 1 && rChar < rList.Length) && iScore > 50000))
                         {
                             if (iScore < bestHit[3])
                             {
