@@ -167,15 +167,15 @@ namespace MonsterAppInstaller
             // match on ties, so denser glyphs win.
             for (int rChar = rList.Length; rChar > 0; rChar--)
             {
-                for (int cBack = 0; cBack < cTable.Length; cBack++)
+                for (int cFore = 0; cFore < cTable.Length; cFore++)
                 {
-                    for (int cFore = 0; cFore < cTable.Length; cFore++)
+                    for (int cBack = 0; cBack < cTable.Length; cBack++)
                     {
-                        // cBack is weighted by glyph coverage and is drawn as the foreground.
+                        // The foreground colour is weighted by glyph coverage.
                         // Example: coverage 3 with white over black gives (255*3+0)/4 = 191.
-                        int R = (cTable[cBack].R * rChar + cTable[cFore].R * (rList.Length - rChar)) / rList.Length;
-                        int G = (cTable[cBack].G * rChar + cTable[cFore].G * (rList.Length - rChar)) / rList.Length;
-                        int B = (cTable[cBack].B * rChar + cTable[cFore].B * (rList.Length - rChar)) / rList.Length;
+                        int R = (cTable[cFore].R * rChar + cTable[cBack].R * (rList.Length - rChar)) / rList.Length;
+                        int G = (cTable[cFore].G * rChar + cTable[cBack].G * (rList.Length - rChar)) / rList.Length;
+                        int B = (cTable[cFore].B * rChar + cTable[cBack].B * (rList.Length - rChar)) / rList.Length;
                         
                         int iScore = (cValue.R - R) * (cValue.R - R) + (cValue.G - G) * (cValue.G - G) + (cValue.B - B) * (cValue.B - B);
                         // The two middle shades are dropped when their squared RGB error exceeds
@@ -185,8 +185,8 @@ namespace MonsterAppInstaller
                             if (iScore < bestHit[3])
                             {
                                 bestHit[3] = iScore;
-                                bestHit[0] = cBack;
-                                bestHit[1] = cFore;
+                                bestHit[0] = cFore;
+                                bestHit[1] = cBack;
                                 bestHit[2] = rChar;
                             }
                         }
